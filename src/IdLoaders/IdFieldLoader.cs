@@ -1,7 +1,6 @@
 using Quest.Schema.Common.Interfaces.ObjectProperties;
 using Quest.Schema.Common.Interfaces.Snapshot.Data;
 using Quest.Schema.Common.Interfaces.Snapshot.Data.Structure;
-using Quest.Schema.Common.Snapshot.Data.Structure;
 
 
 namespace Quest.Schema.Common.ModelLoad.Declarations.IdLoaders

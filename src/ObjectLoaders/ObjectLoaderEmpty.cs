@@ -1,13 +1,12 @@
 using Quest.Schema.Common.Interfaces.ObjectProperties;
 using Quest.Schema.Common.Interfaces.Snapshot.Data;
-using Quest.Schema.Common.Interfaces.Snapshot.Data.Getters;
 using Quest.Schema.Common.Interfaces.Snapshot.Data.Structure;
 using Quest.Schema.Common.ModelLoad.Declarations.IdLoaders;
 using Quest.Schema.Common.ModelLoad.Declarations.NameLoaders;
 using Quest.Schema.Common.ModelLoad.Declarations.ParentSearchers;
 using Quest.Schema.Common.ModelLoad.Declarations.PropertyLoaders;
 using Quest.Schema.Common.ModelLoad.Load.Declarations.ParentSearchers;
-using Quest.Schema.Common.Snapshot.Data.Structure;
+using Quest.Schema.Common.ObjectProperties.Collection.Common;
 using Quest.Schema.Common.Types.Properties.Common;
 using Quest.Shared.Processing;
 

@@ -10,7 +10,6 @@ using Quest.Schema.Common.ObjectProperties.Collection.Common;
 using Quest.Schema.Common.ObjectProperties.Properties.BaseForModelAndActions;
 using Quest.Schema.Common.Types.Properties.BaseForModelAndActions;
 using Quest.Schema.Common.Types.Properties.Common;
-using Quest.Schema.Common.Types.WithItem;
 using Quest.Schema.Common.Types.WithItemTypes;
 
 namespace Quest.Schema.Common.ModelLoad.Declarations.PropertyLoaders

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Linq;
 using Quest.Schema.Common.Base;
 using Quest.Schema.Common.Interfaces;
+using Quest.Schema.Common.Interfaces.ObjectProperties;
 using Quest.Schema.Common.Interfaces.Scripts;
 using Quest.Schema.Common.Interfaces.Snapshot.Data.Structure;
 using Quest.Shared.Memorizing;

@@ -1,16 +1,12 @@
 using System.Linq.Expressions;
 using Quest.Schema.Common.Base;
-using Quest.Schema.Common.Declarations;
 using Quest.Schema.Common.Interfaces.Declarations.Base;
 using Quest.Schema.Common.Interfaces.ObjectProperties;
 using Quest.Schema.Common.ObjectProperties.Collection.Common;
 using Quest.Schema.Common.Types.Properties;
 using Quest.Schema.Common.Types.Properties.Common;
-using Quest.Schema.Common.Types.Tree.Types;
-using Quest.Schema.Common.Types.Tree.Types.Fill;
 using Quest.Schema.Common.ObjectProperties.Properties.BaseForModelAndActions;
 using Quest.Schema.Common.Types.Properties.BaseForModelAndActions;
-using Quest.Schema.Common.Types.WithItem;
 using Quest.Schema.Common.Types.WithItemTypes;
 using Quest.Schema.Common.Interfaces.Declarations;
 

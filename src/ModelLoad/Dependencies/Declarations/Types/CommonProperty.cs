@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 using Quest.Schema.Common.Base;
-using Quest.Schema.Common.Declarations;
 using Quest.Schema.Common.Interfaces;
 using Quest.Schema.Common.Interfaces.Declarations;
 using Quest.Schema.Common.Interfaces.Declarations.Base;
@@ -10,13 +9,9 @@ using Quest.Schema.Common.Interfaces.Tree.Search;
 using Quest.Schema.Common.ObjectProperties;
 using Quest.Schema.Common.ObjectProperties.Collection.Common;
 using Quest.Schema.Common.Types.Properties;
-using Quest.Schema.Common.Types.Tree.Types;
-using Quest.Schema.Common.Types.Tree.Types.Fill;
-using Quest.Schema.Common.Declarations.Base;
 using Quest.Schema.Common.ObjectProperties.Properties.BaseForModelAndActions;
 using Quest.Schema.Common.Types.Properties.BaseForModelAndActions;
 using Quest.Schema.Common.Types.Properties.Common;
-using Quest.Schema.Common.Types.WithItem;
 using Quest.Schema.Common.Types.WithItemTypes;
 using Quest.Schema.Common.Interfaces.Model.Dependencies;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Quest.Schema.Common.Declarations;
 using Quest.Schema.Common.Interfaces.Declarations;
 using Quest.Schema.Common.Interfaces.Declarations.Base;
 using Quest.Schema.Common.Interfaces.ObjectProperties;

@@ -12,7 +12,6 @@ using Quest.Schema.Common.ModelLoad.Declarations.ObjectLoaders;
 using Quest.Schema.Common.ModelLoad.Declarations.ParentSearchers;
 using Quest.Schema.Common.ModelLoad.Load.Declarations.ParentSearchers.ParentClasses;
 using Quest.Shared;
-using Quest.Shared.Events;
 
 namespace Quest.Schema.Common.ModelLoad.Load.Declarations.ParentSearchers
 {

@@ -138,7 +138,7 @@ namespace Quest.Schema.Common.ModelLoad
 			m_context.AfterLoad(Divisor, loadContext);
 			loadContext.Model.LoadModeEnabled = false;
 			stopwatch.Stop();
-			loadContext.Model.LoadObjectsTime = new TimeSpan(stopwatch.ElapsedTicks);
+			loadContext.Model.LoadObjectsTime = stopwatch.Elapsed;
 			m_value = loadContext.Model;
 			callback.EndProcess();
 		}

@@ -8,7 +8,6 @@ using Quest.Schema.Common.Interfaces.Tree;
 using Quest.Schema.Common.Interfaces.Types;
 using Quest.Schema.Common.ModelLoad.Declarations.IdLoaders;
 using Quest.Schema.Common.ModelLoad.Declarations.NameLoaders;
-using Quest.Schema.Common.ModelLoad.Declarations.ObjectLoaders.Declarations;
 using Quest.Schema.Common.ModelLoad.Declarations.ParentSearchers;
 using Quest.Schema.Common.ModelLoad.Declarations.PropertyLoaders;
 using Quest.Schema.Common.ModelLoad.Load.Declarations.ParentSearchers;

@@ -1,5 +1,4 @@
 using Quest.Schema.Common.Interfaces;
-using Quest.Schema.Common.Interfaces.Ids;
 using Quest.Schema.Common.Interfaces.Model;
 using Quest.Schema.Common.Interfaces.ObjectProperties;
 using Quest.Schema.Common.Interfaces.ObjectProperties.PropertyValues;

@@ -6,7 +6,6 @@ using Quest.Schema.Common.Interfaces.ObjectProperties.PropertyValues;
 using Quest.Schema.Common.ModelLoad.Dependencies.Declarations.Types;
 using Quest.Schema.Common.ObjectProperties.Properties.BaseForModelAndActions;
 using Quest.Shared.Collections;
-using Quest.Shared.Decorators.Values;
 
 namespace Quest.Schema.Common.ModelLoad.Dependencies.Declarations.Types
 {

@@ -1,0 +1,10 @@
+using System;
+
+namespace Quest.Schema.Common.Interfaces.Messaging
+{
+	public static class CommonMsgArguments
+	{
+		/// <summary>Объект, к которому относится сообщение</summary>
+		public const String Obj = "Obj";
+	}
+}

@@ -1,0 +1,6 @@
+namespace Quest.Schema.Common.Interfaces.Model
+{
+	public interface ISingleModel : IModel
+	{
+	}
+}

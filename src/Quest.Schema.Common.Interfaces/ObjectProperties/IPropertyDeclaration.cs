@@ -1,0 +1,7 @@
+namespace Quest.Schema.Common.Interfaces.ObjectProperties
+{
+	public interface IPropertyDeclaration<THolderContext>
+	{
+		PropertyInfo Info { get; }
+	}
+}

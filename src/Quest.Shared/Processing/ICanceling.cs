@@ -1,0 +1,9 @@
+using System;
+
+namespace Quest.Shared.Processing
+{
+	public interface ICanceling
+	{
+		Boolean IsAborted { get; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace Quest.Shared.Processing
+{
+	public enum MultiProcessTypes
+	{
+		/// <summary>Процент общего процесса - сумма процентов подпроцессов, взвешенных их долями</summary>
+		EvenProcessesSum
+	}
+}
