@@ -31,9 +31,10 @@ namespace Quest.Schema.Common.Interfaces.Snapshot.Data
 			return !ReferenceEquals(m_row, null);
 		}
 
+		/// <summary>Значение поля null (в том числе когда в таблице скрипта нет столбца поля)</summary>
 		public Boolean IsNull<T>(Field<T, TFieldIndexes> field)
 		{
-			return m_row.IsNull(field.Name);
+			return !m_table.Columns.Contains(field.Name) || m_row.IsNull(field.Name);
 		}
 
 		public T GetValue<T>(Field<T, TFieldIndexes> field)
