@@ -83,6 +83,7 @@ namespace Quest.Schema.Common.ModelLoad.Tests
             Assert.InRange(model.LoadObjectsTime, TimeSpan.FromTicks(1), stopwatch.Elapsed);
             Assert.False(model.LoadModeEnabled);
             Assert.Equal("negative size", model.LoadMessages.Single().Id);
+            Assert.Equal(new[] { "C" }, manager.Context.PreProcessed);
         }
 
         [Fact]

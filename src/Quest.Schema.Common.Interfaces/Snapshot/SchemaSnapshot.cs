@@ -34,9 +34,12 @@ namespace Quest.Schema.Common.Interfaces.Snapshot
 			get { return m_metadata; }
 		}
 
+		/// <summary>
+		/// Читает строки скрипта; скрипт без таблицы в снимке - скрипт без строк
+		/// </summary>
 		public DataReader<TFieldIndexes> GetReader<TFieldIndexes>(ScriptInfo script) where TFieldIndexes : IFieldIndexes
 		{
-			return new DataReader<TFieldIndexes>(m_data.Tables[script.Name]);
+			return new DataReader<TFieldIndexes>(m_data.Tables[script.Name] ?? new DataTable(script.Name));
 		}
 	}
 }
