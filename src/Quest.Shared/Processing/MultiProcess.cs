@@ -10,26 +10,19 @@ namespace Quest.Shared.Processing
 	public sealed class MultiProcess
 	{
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private readonly MultiProcessTypes m_type;
-		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private readonly ICallBack m_callback;
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private readonly List<Int32> m_weights;
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private Int32 m_next;
 
+		/// <param name="type">Как ход подпроцессов складывается в общий; есть один способ - <see cref="MultiProcessTypes.EvenProcessesSum"/></param>
+		/// <param name="callback">Обратный вызов общего процесса</param>
 		public MultiProcess(MultiProcessTypes type, ICallBack callback)
 		{
 			CallBack.InitCallBack(ref callback);
-			m_type = type;
 			m_callback = callback;
 			m_weights = new List<Int32>();
-		}
-
-		public MultiProcessTypes Type
-		{
-			[DebuggerStepThrough]
-			get { return m_type; }
 		}
 
 		/// <summary>Добавляет подпроцессы с указанными долями</summary>
