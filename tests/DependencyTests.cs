@@ -105,6 +105,23 @@ namespace Quest.Schema.Common.ModelLoad.Tests
         }
 
         [Fact]
+        public void AnObjectThatUsesItselfHasTheDependAboveAndUnder()
+        {
+            var manager = Declare();
+            var view = manager.Depends.GetCommonObject(T.View);
+            view.SetMethod(P.Body, new TBodyParser().ParseBody);
+            view.SetBodyIndexes(T.View.Index);
+            view.SetMethod(P.Ref, DM.Empty<SearchLevels<string>>);
+            view.SetMethod(P.Refs, DM.Empty<List<SearchLevels<string>>>);
+
+            var model = manager.Load(null, true, TestPlatform.Snapshot(TD.V1,
+                "Schemas", "id,name", new object[] { 1, "dbo" },
+                "Views", "id,parent_id,name,body", new object[] { 30, 1, "V", "SELECT * FROM dbo.V" }));
+
+            Assert.Equal("V: uses dbo.V:11 / used by dbo.V:11\n", Depends(model, model.Tree));
+        }
+
+        [Fact]
         public void AReferencePropertyWithoutDependMethodFailsTheDependSet()
         {
             var manager = Declare();

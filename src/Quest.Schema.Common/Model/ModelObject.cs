@@ -9,7 +9,8 @@ using Quest.Schema.Common.Interfaces.Tree.Search;
 namespace Quest.Schema.Common.Model
 {
 	/// <summary>
-	/// Объект элемента дерева: копия его свойств и зависимостей, которая сохраняется в модель явно
+	/// Объект элемента дерева: копия его свойств, которая сохраняется в модель явно, и его зависимости,
+	/// общие для всех объектов элемента (объект, зависящий от себя, меняет их через два объекта)
 	/// </summary>
 	internal sealed class ModelObject : ILoadModelObject, IDependLoadModelObject
 	{
@@ -24,7 +25,7 @@ namespace Quest.Schema.Common.Model
 		{
 			m_item = item;
 			m_properties = new PropertyValueCollection(item.Properties);
-			m_depends = new ObjectDepends(item.Depends);
+			m_depends = item.Depends;
 		}
 
 		public ITreeItem<String> Item
@@ -52,7 +53,7 @@ namespace Quest.Schema.Common.Model
 
 		public void SaveDepends()
 		{
-			m_item.Depends = new ObjectDepends(m_depends);
+			m_item.Depends = m_depends;
 		}
 
 		public DirectLink GetDirectLink()

@@ -19,12 +19,6 @@ namespace Quest.Schema.Common.Interfaces.Model.Dependencies
 			m_under = new List<Depend>();
 		}
 
-		public ObjectDepends(ObjectDepends source)
-		{
-			m_above = new List<Depend>(source.Above);
-			m_under = new List<Depend>(source.Under);
-		}
-
 		public List<Depend> Above
 		{
 			[DebuggerStepThrough]
