@@ -53,7 +53,7 @@ namespace Quest.Schema.Common.Model
 
 		public void SaveDepends()
 		{
-			m_item.Depends = m_depends;
+			// зависимости - это зависимости самого элемента: они уже в модели
 		}
 
 		public DirectLink GetDirectLink()

@@ -72,7 +72,7 @@ namespace Quest.Schema.Common.Model
 
 		public PropertyValueCollection Properties { get; set; }
 
-		public ObjectDepends Depends { get; set; }
+		public ObjectDepends Depends { get; private set; }
 
 		public DirectLink GetDirectLink()
 		{
