@@ -17,7 +17,7 @@ namespace Quest.Schema.Common.ModelLoad.Tests
     public class ObjectLoaderVariantTests : ScriptLoaderDeclarations<TD, TD, TH, TF, TLC>
     {
         // The platform's multiline loader: the kinds of consecutive rows of one table become its note.
-        public sealed class KindsLoader : ObjectLoaderMultilinePropertyBase<string, TD, TD, TH, TF, TLC>
+        public class KindsLoader : ObjectLoaderMultilinePropertyBase<string, TD, TD, TH, TF, TLC>
         {
             protected override string LoadValue(ParentSearchContext parentContext, DataReader<TF> reader, TLC context, ScriptInfo scriptInfo)
             {
@@ -27,6 +27,14 @@ namespace Quest.Schema.Common.ModelLoad.Tests
             protected override void FillObjectMultiLineProperties(ILoadModelObject obj, List<string> list, DataReader<TF> reader, TLC context, ScriptInfo script)
             {
                 obj.Properties[P.Note] = new PropertyValue<string>(string.Join(",", list));
+            }
+        }
+
+        // A platform's multiline loader that skips the rows of an object that isn't there.
+        public sealed class SkippingKindsLoader : KindsLoader
+        {
+            protected override void HandlingNullObject(DataReader<TF> reader, TLC context, ScriptInfo scriptInfo)
+            {
             }
         }
 
@@ -133,6 +141,17 @@ namespace Quest.Schema.Common.ModelLoad.Tests
             var error = Assert.Throws<ApplicationException>(() => Load(manager, Tables("Extra", "parent_id,kind", new object[] { 10, "x", 12, "y" })));
 
             Assert.Equal("Fail found object for fill multiline properties", error.InnerException.Message);
+        }
+
+        [Fact]
+        public void SkippedRowsOfAMissingObjectAreNotGivenToTheNextObject()
+        {
+            var manager = WithTables();
+            LoadObjectsTests.Declare(manager, S.Extra, 2, T.Table, LoadObjectsTests.ByFields(T.Table, TF.ParentId)).SetObjectLoaderGenerator(GetGenerator<SkippingKindsLoader>());
+
+            var tree = Load(manager, Tables("Extra", "parent_id,kind", new object[] { 12, "x", 10, "y", 13, "z", 11, "w" }));
+
+            Assert.Equal("test(4000)\n A(C000)[Note=y,Size=1]\n B(C000)[Note=w,Size=2]\n", tree);
         }
 
         [Fact]

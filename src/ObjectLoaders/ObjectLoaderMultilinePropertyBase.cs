@@ -83,8 +83,8 @@ namespace Quest.Schema.Common.ModelLoad.Declarations.ObjectLoaders
                     {
                         FillObjectMultiLineProperties(obj, values, reader, context, multilineContext, ScriptInfo);
                         obj.SaveProperties();
-                        values.Clear();
                     }
+                    values.Clear();
                     obj = GetFillingObject(searchContext, context, reader);
                     if (ReferenceEquals(obj, null))
                     {
