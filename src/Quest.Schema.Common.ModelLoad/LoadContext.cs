@@ -184,7 +184,7 @@ namespace Quest.Schema.Common.ModelLoad
 				return result;
 			TypeInfo typeInfo;
 
-            if (m_service.Types.TryGetValue(type & 0x7FFFC000, out typeInfo))
+            if (m_service.Types.TryGetValue(type & TypeInfo.MainTypeMask, out typeInfo))
             {
                 if (typeInfo.IsGroup)
                 {
@@ -259,13 +259,13 @@ namespace Quest.Schema.Common.ModelLoad
 
 			public void Set(TItem item, Int32 typeIndex, Int32[] indexes)
 			{
-                m_dict.GetValue(typeIndex & 0x7FFFC000).Add(indexes, item);
+                m_dict.GetValue(typeIndex & TypeInfo.MainTypeMask).Add(indexes, item);
 			}
 
 			public TItem Get(Int32 type, Int32[] indexes)
 			{
 				BigDataDictionary<int[], TItem> dict;
-                if (m_dict.TryGetValue(type & 0x7FFFC000, out dict))
+                if (m_dict.TryGetValue(type & TypeInfo.MainTypeMask, out dict))
 				{
 					TItem result;
 					dict.TryGetValue(indexes, out result);
