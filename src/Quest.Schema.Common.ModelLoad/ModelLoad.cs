@@ -211,7 +211,7 @@ namespace Quest.Schema.Common.ModelLoad.Load.Declarations.ParentSearchers
             }
             else
             {
-                m_parentTypeIndexes = new int[] { ((Quest.Shared.Dictionary.NamedIndex<int>)parentType).Index };
+                m_parentTypeIndexes = new int[] { parentType.Index };
             }
         }
 

@@ -42,7 +42,7 @@ namespace Quest.Schema.Common.ModelLoad
       readonly OptionsStorage m_options;
 
       public Loader( FriendlyName friendlyName, SchemaSnapshot[] snapshots, SingleModel< TDvsr, TDependDvsr, THolderContext > model, OptionsStorage options, LoaderContext< TLoadDvsr, TDependDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext > loaderContext, Func< SingleModel<TDvsr, TDependDvsr, THolderContext>, TDependLoadContext > dependContextGetter ) {
-        if( ReferenceEquals( snapshots, null ) || snapshots.Length == 0 || (Object)snapshots[ 0 ] == null ) {
+        if( ReferenceEquals( snapshots, null ) || snapshots.Length == 0 || snapshots[ 0 ] == null ) {
           throw new ArgumentNullException( "snapshots" );
         }
         if( ReferenceEquals( options, null ) ) {
@@ -80,7 +80,7 @@ namespace Quest.Schema.Common.ModelLoad
             return null;
           }
 
-          var depModelLoader = new ModelDependLoader<THolderContext, TDependLoadContext>( m_dependContextGetter( (SingleModel<TDvsr, TDependDvsr, THolderContext>)(Object)modelLoader.Value ) );
+          var depModelLoader = new ModelDependLoader<THolderContext, TDependLoadContext>( m_dependContextGetter( (SingleModel<TDvsr, TDependDvsr, THolderContext>)modelLoader.Value ) );
           depModelLoader.Run( multiProcess.NextProcess() );
           multiProcess.EndProcess();
         }
@@ -88,7 +88,7 @@ namespace Quest.Schema.Common.ModelLoad
           modelLoader.Run( callback );
         }
 
-        return (SingleModel<TDvsr, TDependDvsr, THolderContext>)(Object)modelLoader.Value;
+        return (SingleModel<TDvsr, TDependDvsr, THolderContext>)modelLoader.Value;
       }
     }
 

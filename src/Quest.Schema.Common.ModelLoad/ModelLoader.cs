@@ -101,8 +101,7 @@ namespace Quest.Schema.Common.ModelLoad
 			Stopwatch stopwatch = new Stopwatch();
 			stopwatch.Start();
 			bool merged = false;
-			SchemaSnapshot[] snapshots = m_snapshots;
-			foreach (SchemaSnapshot schemaSnapshot in snapshots)
+			foreach (SchemaSnapshot schemaSnapshot in m_snapshots)
 			{
 				if (merged)
 				{
@@ -126,7 +125,7 @@ namespace Quest.Schema.Common.ModelLoad
 					{
 						throw new ApplicationException(string.Format("Problem with load {0}", item.Index.Name), innerException);
 					}
-					callback.SendPercentCallBack(unchecked(arg++ * 100 / num));
+					callback.SendPercentCallBack(arg++ * 100 / num);
 				}
 				foreach (ITreeItem<string> brokenObject in loadContext.BrokenObjects)
 				{

@@ -140,7 +140,7 @@ namespace Quest.Schema.Common.ModelLoad.Declarations.ScriptLoaders
 
             PropertySet<ItemType<IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, PropertyDeclarationCollection<IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, THolderContext>>,
                 IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, 
-                PropertyDeclarationCollection<IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, THolderContext>> set = ((SetGeneratorBase<TLoadDvsr, PropertySet<ItemType<IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, PropertyDeclarationCollection<IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, THolderContext>>, IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, PropertyDeclarationCollection<IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, THolderContext>>, TypeInfo, CommonMainType<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>, MainType<ItemType<IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, PropertyDeclarationCollection<IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, THolderContext>>, IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, PropertyDeclarationCollection<IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, THolderContext>>, PropertyLoadContext>)context.TypeSetGenerator).GetSet(divisors);
+                PropertyDeclarationCollection<IProperty<TDvsr, THolderContext, TFieldIndexes, TLoadContext>, THolderContext>> set = context.TypeSetGenerator.GetSet(divisors);
 
             ObjectLoader<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext> objectLoader;
             if (!IsMultiType)

@@ -1,7 +1,6 @@
 using System;
 
 using Quest.Schema.Common.Interfaces;
-using Quest.Schema.Common.Interfaces.Model;
 using Quest.Schema.Common.Interfaces.ObjectProperties;
 using Quest.Schema.Common.Interfaces.Snapshot.Data;
 using Quest.Schema.Common.Interfaces.Snapshot.Data.Structure;
@@ -26,7 +25,7 @@ namespace Quest.Schema.Common.ModelLoad.Load.Declarations.ParentSearchers
 
     public override void GetParent( DataReader<TFieldIndexes> reader, TLoadContext context, ParentSearchContext searchContext ) {
       if ( ReferenceEquals( searchContext.Parent, null ) ) {
-        searchContext.Parent = ((ILoadModel<THolderContext>)context.Model).GetCurrentByLevel( m_level );
+        searchContext.Parent = context.Model.GetCurrentByLevel( m_level );
         searchContext.IsParentChanged = true;
       }
       else {
