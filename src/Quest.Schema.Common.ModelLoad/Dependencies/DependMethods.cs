@@ -11,7 +11,7 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies
 	{
 		public static GetPropertyDependDelegate<SearchLevels, THolderContext, TDependLoadContext> ParseRefField(uint type, PropertyInfo<SearchLevels> info)
 		{
-			DependMethods<THolderContext, TDependLoadContext>.CheckType(type);
+			CheckType(type);
 			return new DependFromPropertyLoader<SearchLevels, TDependLoadContext>(type, info, GetDirectLink).Load;
 		}
 
@@ -22,19 +22,19 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies
 
 		public static GetPropertyDependDelegate<List<SearchLevels>, THolderContext, TDependLoadContext> ParseListOfRefField(uint type, PropertyInfo<List<SearchLevels>> info)
 		{
-			DependMethods<THolderContext, TDependLoadContext>.CheckType(type);
+			CheckType(type);
 			return new ListDependFromPropertyLoader<SearchLevels, TDependLoadContext>(type, info, GetDirectLink).Load;
 		}
 
 		public static GetPropertyDependDelegate<List<SearchLevels>, THolderContext, TDependLoadContext> ParseListOfRefFieldWithoutSystem(uint type, PropertyInfo<List<SearchLevels>> info)
 		{
-			DependMethods<THolderContext, TDependLoadContext>.CheckType(type);
+			CheckType(type);
 			return new ListDependWithoutSystemFromPropertyLoader<SearchLevels, THolderContext, TDependLoadContext>(type, info, GetDirectLink, GetTypeIndex).Load;
 		}
 
 		public static GetPropertyDependDelegate<SearchLevels<string>, THolderContext, TDependLoadContext> ParseSearchLevels(uint type, PropertyInfo<SearchLevels<string>> info)
 		{
-			DependMethods<THolderContext, TDependLoadContext>.CheckType(type);
+			CheckType(type);
 			return new DependFromPropertyLoader<SearchLevels<string>, TDependLoadContext>(type, info, GetDirectLink).Load;
 		}
 
@@ -45,13 +45,13 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies
 
 		public static GetPropertyDependDelegate<List<SearchLevels<string>>, THolderContext, TDependLoadContext> ParseListOfSearchLevels(uint type, PropertyInfo<List<SearchLevels<string>>> info)
 		{
-			DependMethods<THolderContext, TDependLoadContext>.CheckType(type);
+			CheckType(type);
 			return new ListDependFromPropertyLoader<SearchLevels<string>, TDependLoadContext>(type, info, GetDirectLink).Load;
 		}
 
 		public static GetPropertyDependDelegate<List<SearchLevels<string>>, THolderContext, TDependLoadContext> ParseListOfSearchLevelsWithoutSystem(uint type, PropertyInfo<List<SearchLevels<string>>> info)
 		{
-			DependMethods<THolderContext, TDependLoadContext>.CheckType(type);
+			CheckType(type);
 			return new ListDependWithoutSystemFromPropertyLoader<SearchLevels<string>, THolderContext, TDependLoadContext>(type, info, GetDirectLink, GetTypeIndex).Load;
 		}
 

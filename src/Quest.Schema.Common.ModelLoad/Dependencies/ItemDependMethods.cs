@@ -30,7 +30,7 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies
 			FillDependsFromProperties(type, context, item);
 		}
 
-		public static void Empty(ITreeItem<String> value,
+		public static void Empty(ITreeItem<String> item,
 			ItemType<THolderContext, TDependLoadContext> type, TDependLoadContext context)
 		{
 		}
@@ -62,13 +62,12 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies
 
 		protected static void FillChildrenDepends(TDependLoadContext context, ITreeItem<String> item)
 		{
-			foreach (var i in item.Children.GetRealChildrenItems())
+			foreach (var child in item.Children.GetRealChildrenItems())
 				if (context.IsAborted)
 					return;
 				else
 				{
-					var t = context.Set[i.TypeIndex];
-					t.FillDepends(i, context);
+					context.Set[child.TypeIndex].FillDepends(child, context);
 				}
 		}
 
@@ -86,8 +85,8 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies
 			if (!depend.Type.IsBroken)
 			{
 				depend = new Depend(obj.GetDirectLink(), depend.Type);
-				var dependOvervise = new Depend(underObj.GetDirectLink(), depend.Type);
-				obj.Depends.Under.Add(dependOvervise);
+				var underDepend = new Depend(underObj.GetDirectLink(), depend.Type);
+				obj.Depends.Under.Add(underDepend);
 				obj.SaveDepends();
 			}
 			underObj.Depends.Above.Add(depend);

@@ -32,8 +32,8 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies
             m_context.SetCallBack(callback);
             m_context.Model.LoadModeEnabled = true;
             var treeItem = m_context.Model.Tree;
-            var typeInfo = m_context.Set.Types[treeItem.TypeIndex];
-            typeInfo.FillDepends(treeItem, m_context);
+            var itemType = m_context.Set.Types[treeItem.TypeIndex];
+            itemType.FillDepends(treeItem, m_context);
             m_context.ClearCallBack();
             m_context.Model.LoadModeEnabled = false;
             callback.EndProcess();

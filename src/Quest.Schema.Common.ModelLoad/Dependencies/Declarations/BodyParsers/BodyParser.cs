@@ -43,17 +43,15 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies.Declarations.BodyParsers
 
 		public IEnumerable<Depend> ParseBody(String value, IPropertyHolder holder, TDependLoadContext context)
 		{
-			var _dependsItems = ParseBodyObjects(value, holder, context, DependTypeFlags);
-			foreach (var _item in _dependsItems)
-				yield return new Depend(_item.Key.GetDirectLink(), _item.Value);
+			foreach (var item in ParseBodyObjects(value, holder, context, DependTypeFlags))
+				yield return new Depend(item.Key.GetDirectLink(), item.Value);
 		}
 
 		public IEnumerable<Depend> ParseBodyWithoutSystem(String value, IPropertyHolder holder, TDependLoadContext context)
 		{
-			var _dependsItems = ParseBodyObjects(value, holder, context, DependTypeFlags);
-			foreach (var _item in _dependsItems)
-				if (!context.ObjectIsSystem(_item.Key.TypeIndex))
-					yield return new Depend(_item.Key.GetDirectLink(), _item.Value);
+			foreach (var item in ParseBodyObjects(value, holder, context, DependTypeFlags))
+				if (!context.ObjectIsSystem(item.Key.TypeIndex))
+					yield return new Depend(item.Key.GetDirectLink(), item.Value);
 		}
 
 		protected virtual IEnumerable<KeyValuePair<ITreeItem<String>, DependType>> ParseBodyObjects(String value, IPropertyHolder holder, TDependLoadContext context, UInt32 dependFlags)

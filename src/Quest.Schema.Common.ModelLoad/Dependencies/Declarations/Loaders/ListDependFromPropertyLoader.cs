@@ -31,8 +31,8 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies.Declarations.Loaders
 
 		public override IEnumerable<Depend> Load(List<TValue> value, IPropertyHolder holder, TDependLoadContext context)
 		{
-			foreach (var _value in value)
-				yield return new Depend(Strategy(_value, context), Type);
+			foreach (var item in value)
+				yield return new Depend(Strategy(item, context), Type);
 		}
 	}
 

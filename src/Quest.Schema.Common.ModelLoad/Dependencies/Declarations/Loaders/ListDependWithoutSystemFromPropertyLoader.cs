@@ -21,11 +21,11 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies.Declarations.Loaders
 
         public sealed override IEnumerable<Depend> Load(List<TValue> value, IPropertyHolder holder, TDependLoadContext context)
         {
-            foreach (var _value in value)
+            foreach (var item in value)
             {
-                if (!context.ObjectIsSystem(m_typeIndexStrategy(_value, context)))
+                if (!context.ObjectIsSystem(m_typeIndexStrategy(item, context)))
                 {
-                    yield return new Depend(Strategy(_value, context), Type);
+                    yield return new Depend(Strategy(item, context), Type);
                 }
             }
         }

@@ -51,7 +51,7 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies.Declarations.Types
         {
             base.CustomInitialize(concreteObj, context, divisors);
             concreteObj.SetFillDependsMethod(m_fillMethods.GetFirstConcreteForDivisor(divisors));
-            concreteObj.SetBodyObjectIndexes(m_bodyObjectIndexes.GetFirstConcreteForDivisor(divisors));
+            concreteObj.SetBodyObjectIndex(m_bodyObjectIndexes.GetFirstConcreteForDivisor(divisors));
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Quest.Schema.Common.ModelLoad.Dependencies.Declarations.Types
             m_fillMethod(item, this, context);
         }
 
-        internal void SetBodyObjectIndexes(int index)
+        internal void SetBodyObjectIndex(int index)
         {
             m_bodyObjectIndex = index;
         }
