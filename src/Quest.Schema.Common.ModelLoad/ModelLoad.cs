@@ -255,17 +255,17 @@ namespace Quest.Schema.Common.ModelLoad.Load.Declarations.ParentSearchers
 
         protected void AddFieldIndex(Quest.Schema.Common.Interfaces.Snapshot.Data.Structure.Field<int, TFieldIndexes> fieldIndex)
         {
-            List<Quest.Schema.Common.Interfaces.Snapshot.Data.Structure.Field<int, TFieldIndexes>> src;
+            List<Quest.Schema.Common.Interfaces.Snapshot.Data.Structure.Field<int, TFieldIndexes>> list;
             if (object.ReferenceEquals(this.m_fieldIndexes, null))
             {
-                src = new List<Quest.Schema.Common.Interfaces.Snapshot.Data.Structure.Field<int, TFieldIndexes>>();
+                list = new List<Quest.Schema.Common.Interfaces.Snapshot.Data.Structure.Field<int, TFieldIndexes>>();
             }
             else
             {
-                src = this.m_fieldIndexes.ToList<Quest.Schema.Common.Interfaces.Snapshot.Data.Structure.Field<int, TFieldIndexes>>();
+                list = this.m_fieldIndexes.ToList<Quest.Schema.Common.Interfaces.Snapshot.Data.Structure.Field<int, TFieldIndexes>>();
             }
-            src.Add(fieldIndex);
-            m_fieldIndexes = src.ToArray();
+            list.Add(fieldIndex);
+            m_fieldIndexes = list.ToArray();
         }
 
         protected virtual Quest.Schema.Common.Interfaces.Tree.ITreeItem<string> InternalGetParent(TLoadContext context, int[] indexes)
@@ -310,14 +310,14 @@ namespace Quest.Schema.Common.ModelLoad.Load.Declarations.ParentSearchers
             {
                 return context.Model.GetCurrentByLevel(parentClassInfo.BeginLevel);
             }
-            int x = 0;
+            int parentTypeIndex = 0;
             int[] parentIndexes = new int[parentClassInfo.SearchLevelDepth];
             for (int i = 0; i < parentClassInfo.SearchLevelDepth; i++)
             {
-                x = parentClassInfo.SearchLevelTypes[i];
+                parentTypeIndex = parentClassInfo.SearchLevelTypes[i];
                 parentIndexes[i] = indexes[i + 1];
             }
-            return context.GetObjectById(x, parentIndexes);
+            return context.GetObjectById(parentTypeIndex, parentIndexes);
         }
 
 

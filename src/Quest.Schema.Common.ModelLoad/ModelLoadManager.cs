@@ -100,9 +100,9 @@ namespace Quest.Schema.Common.ModelLoad
         throw new ArgumentException( "Wrong options group", "options" );
       }
 
-      var loder = new Loader(friendlyName, snapshots, model, options, LoaderContext, GetDependContext);
+      var loader = new Loader(friendlyName, snapshots, model, options, LoaderContext, GetDependContext);
 
-      return loder.LoadModel(callback);
+      return loader.LoadModel(callback);
     }
 
     public SingleModel<TDvsr, THolderContext> CreateInstance(ICallBack callback, FriendlyName friendlyName, SchemaSnapshot[] snapshots) {

@@ -94,8 +94,8 @@ namespace Quest.Schema.Common.ModelLoad
 			m_context.LoadMainObjects(Divisor, m_snapshots[0], loadContext);
 			m_context.BeforeLoad(Divisor, loadContext);
 			List<ScriptInfo> ignoredScripts = m_context.GetIgnoredScripts(loadContext);
-			int arg = 1;
-			int num = m_set.RightSequence.Count * m_snapshots.Length;
+			int loadedScripts = 1;
+			int scriptsCount = m_set.RightSequence.Count * m_snapshots.Length;
 			CallBack.InitCallBack(ref callback);
 			callback.BeginProcess();
 			Stopwatch stopwatch = new Stopwatch();
@@ -125,7 +125,7 @@ namespace Quest.Schema.Common.ModelLoad
 					{
 						throw new ApplicationException(string.Format("Problem with load {0}", item.Index.Name), innerException);
 					}
-					callback.SendPercentCallBack(arg++ * 100 / num);
+					callback.SendPercentCallBack(loadedScripts++ * 100 / scriptsCount);
 				}
 				foreach (ITreeItem<string> brokenObject in loadContext.BrokenObjects)
 				{

@@ -45,12 +45,12 @@ namespace Quest.Schema.Common.ModelLoad
             return GetGenerator(info, LoadedPropertyTypes.Include);
         }
 
-        protected static ObjectLoaderGenerator<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext> GetGenerator(TypeInfo info, LoadedPropertyTypes propertyloadType, params PropertyInfo[] loadProperties)
+        protected static ObjectLoaderGenerator<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext> GetGenerator(TypeInfo info, LoadedPropertyTypes propertyLoadType, params PropertyInfo[] loadProperties)
         {
             if (info.HasExtension)
-                return new CommonObjectLoaderGenerator<CommonObjectLoaderWithExtension<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>, TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>(info, propertyloadType, loadProperties);
+                return new CommonObjectLoaderGenerator<CommonObjectLoaderWithExtension<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>, TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>(info, propertyLoadType, loadProperties);
 
-            return new CommonObjectLoaderGenerator<CommonObjectLoader<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>, TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>(info, propertyloadType, loadProperties);
+            return new CommonObjectLoaderGenerator<CommonObjectLoader<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>, TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>(info, propertyLoadType, loadProperties);
         }
 
         protected static ObjectLoaderGenerator<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext> GetGenerator<T>(TypeInfo info)
@@ -60,10 +60,10 @@ namespace Quest.Schema.Common.ModelLoad
             return GetCommonGenerator<T>(info, LoadedPropertyTypes.Include);
         }
 
-        protected static ObjectLoaderGenerator<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext> GetCommonGenerator<T>(TypeInfo info, LoadedPropertyTypes propertyloadType, params PropertyInfo[] loadProperties)
+        protected static ObjectLoaderGenerator<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext> GetCommonGenerator<T>(TypeInfo info, LoadedPropertyTypes propertyLoadType, params PropertyInfo[] loadProperties)
             where T : CommonObjectLoaderBase<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>, new()
         {
-            return new CommonObjectLoaderGenerator<T, TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>(info, propertyloadType, loadProperties);
+            return new CommonObjectLoaderGenerator<T, TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext>(info, propertyLoadType, loadProperties);
         }
 
         protected static ObjectLoaderGenerator<TLoadDvsr, TDvsr, THolderContext, TFieldIndexes, TLoadContext> GetCommonGenerator<T>(TypeInfo info)

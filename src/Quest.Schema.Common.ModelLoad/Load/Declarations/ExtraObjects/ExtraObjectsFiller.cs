@@ -46,7 +46,7 @@ namespace Quest.Schema.Common.ModelLoad.Load.Declarations.ExtraObjects
             m_fillMethods.Add(condition, method);
         }
 
-        private static void DefaultFillMethod(TLoadContext obj)
+        private static void DefaultFillMethod(TLoadContext context)
         {
         }
     }
