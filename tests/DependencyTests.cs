@@ -15,7 +15,7 @@ using DM = Quest.Schema.Common.ModelLoad.Dependencies.DependMethods<Quest.Schema
 
 namespace Quest.Schema.Common.ModelLoad.Tests
 {
-    // Job 5: loading dependencies.
+    // Loading dependencies.
     public class DependencyTests
     {
         public sealed class TBodyParser : BodyParser<TH, TDLC>

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Quest.Schema.Common.ModelLoad.Tests
 {
-    // Job 7: the load context's services, as a platform's loaders call them.
+    // The load context's services, as a platform's loaders call them.
     public class LoadContextTests
     {
         private readonly SingleModel<TD, TD, TH> m_model = new SingleModel<TD, TD, TH>(TD.V1, TD.V1, new TH(), T.Root.Index, new FriendlyName("db"));

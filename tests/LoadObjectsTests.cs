@@ -14,7 +14,7 @@ using M = Quest.Schema.Common.ModelLoad.Load.Declarations.PropertyLoadMethods.Lo
 
 namespace Quest.Schema.Common.ModelLoad.Tests
 {
-    // Job 1 and 2: load objects from a snapshot, with loaders declared per divisor.
+    // Load objects from a snapshot, with loaders declared per divisor.
     public class LoadObjectsTests : ScriptLoaderDeclarations<TD, TD, TH, TF, TLC>
     {
         internal static CommonScriptLoader<TD, TD, TH, TF, TLC> Declare(TManager manager, ScriptInfo script, int order, TypeInfo type, ParentSearcher<TD, TH, TF, TLC> parent)

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Quest.Schema.Common.ModelLoad.Tests
 {
-    // Job 6 and 8: merging into a model, and the service entry.
+    // Merging into a model, and the service entry.
     public class MergeAndServiceTests
     {
         public sealed class TService : ModelLoadService

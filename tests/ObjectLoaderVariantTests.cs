@@ -13,7 +13,7 @@ using M = Quest.Schema.Common.ModelLoad.Load.Declarations.PropertyLoadMethods.Lo
 
 namespace Quest.Schema.Common.ModelLoad.Tests
 {
-    // Job 3: the object loader variants.
+    // The object loader variants.
     public class ObjectLoaderVariantTests : ScriptLoaderDeclarations<TD, TD, TH, TF, TLC>
     {
         // The platform's multiline loader: the kinds of consecutive rows of one table become its note.

@@ -8,7 +8,7 @@ using M = Quest.Schema.Common.ModelLoad.Load.Declarations.PropertyLoadMethods.Lo
 
 namespace Quest.Schema.Common.ModelLoad.Tests
 {
-    // Job 4: finding parents.
+    // Finding parents.
     public class ParentSearcherTests
     {
         // The platform's granular searcher: a missing parent is recorded and the row goes under the root.
